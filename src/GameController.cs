@@ -66,7 +66,7 @@ public class GameController : MonoBehaviour
         // Build index 0 is the menu scene; any other index is a playable level.
         if (SceneManager.GetActiveScene().buildIndex != 0)
         {
-            if (_winCanvas != null || _gameOverCanvas != null)
+            if (_winCanvas != null && _gameOverCanvas != null)
             {
                 if ((_winCanvas.activeSelf && _waveNumber < _maxWaveNumber) ||
                    (_gameOverCanvas.activeSelf && _waveNumber < _maxWaveNumber))
