@@ -95,11 +95,12 @@ public static class Engine
             }
         }
 
-        foreach (Component component in Components())
+        List<Component> moved = Components();
+        foreach (Component component in moved)
         {
             component.Move(Time.deltaTime);
         }
-        Triggers();
+        Triggers(moved.OfType<Collider>().ToList());
 
         foreach (Component component in Components())
         {
@@ -130,9 +131,8 @@ public static class Engine
 
     // Trigger messages go to both objects when two colliders, one a trigger, start or stop
     // overlapping; a destroyed or hidden object gets none, so it sends no exit.
-    private static void Triggers()
+    private static void Triggers(List<Collider> colliders)
     {
-        List<Collider> colliders = Components().OfType<Collider>().ToList();
         HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         for (int i = 0; i < colliders.Count; i++)
         {
