@@ -178,7 +178,7 @@ public class Game
     {
         GameObject player = Make("Player", null, "Player");
         PlayerController playerController = player.AddComponent<PlayerController>();
-        playerController.speed = 5;
+        playerController.speed = 25;
         playerController.maxSpeed = 8;
         playerController.health = 10;
         player.AddComponent<Rigidbody>();

@@ -31,7 +31,7 @@ public class BulletBehaviour : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (!other.gameObject.CompareTag("Gun") || !other.gameObject.CompareTag("SubGun")) 
+        if (!other.gameObject.CompareTag("Gun") && !other.gameObject.CompareTag("SubGun")) 
         {
             if (other.GetComponent<Collider>())
             {

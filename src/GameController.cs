@@ -69,7 +69,7 @@ public class GameController : MonoBehaviour
             if (_winCanvas != null && _gameOverCanvas != null)
             {
                 if ((_winCanvas.activeSelf && _waveNumber < _maxWaveNumber) ||
-                   (_gameOverCanvas.activeSelf && _waveNumber < _maxWaveNumber))
+                   (_gameOverCanvas.activeSelf && _waveNumber < _maxWaveNumber && _player.ReturnAliveState()))
                 {
                     _changedLevel = true;
                     WhenLoadingScene();

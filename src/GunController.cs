@@ -147,11 +147,11 @@ public class GunController : MonoBehaviour
                 _shot = true;
                 _currentAmmo--;
             }
+        }
 
-            if (_gunTimer.Sinalizar())
-            {
-                _shot = false;
-            }
+        if (_gunTimer.Sinalizar())
+        {
+            _shot = false;
         }
     }
 

@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour
                 // Force is applied only below maxSpeed, which caps acceleration.
                 if (_playerRgb.velocity.magnitude < maxSpeed)
                 {
-                    _playerRgb.AddForce(new Vector3(_forceValueH, 0, _forceValueV) * speed);
+                    _playerRgb.AddForce(new Vector3(_forceValueH, 0, _forceValueV));
                 }
 
             }

@@ -51,7 +51,9 @@ public class ZombieAttack : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        // Any collider leaving the trigger ends the attack, not only the player's.
-        _touchingPlayer = false;
+        if (other.gameObject.CompareTag("Player"))
+        {
+            _touchingPlayer = false;
+        }
     }
 }

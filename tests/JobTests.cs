@@ -162,6 +162,12 @@ public class JobTests
         _game.Do("125");
         _game.Do("60 Fire1");
         Assert.InRange(float.Parse(Text("AmmoText")), 21, 23);
+        float held = float.Parse(Text("AmmoText"));
+        _game.Do("20");
+        _game.Do("1 Fire1");
+        _game.Do("20");
+        _game.Do("1 Fire1");
+        Assert.Equal(held - 2, float.Parse(Text("AmmoText")));
         _game.Do("300 Fire1");
         Assert.Equal("0", Text("AmmoText"));
         Assert.Empty(GameObject.FindGameObjectsWithTag("Bullet"));
@@ -258,7 +264,12 @@ public class JobTests
             _game.Do("1");
         }
         Assert.Equal("9", Text("CurrentHealthText"));
-        _game.Do("55");
+        GameObject crate = new GameObject("Crate");
+        crate.AddComponent<Collider>();
+        crate.transform.position = Zombies()[0].transform.position;
+        _game.Do("1");
+        crate.transform.position = new Vector3(0, 0, 50);
+        _game.Do("54");
         Assert.Equal("9", Text("CurrentHealthText"));
         _game.Do("10");
         Assert.Equal("8", Text("CurrentHealthText"));
@@ -292,6 +303,7 @@ public class JobTests
     {
         StartLevel();
         Die();
+        Assert.Equal(0, Time.timeScale);
         _game.Do("10");
         Assert.Equal("0", Text("CurrentHealthText"));
         Assert.NotNull(GameObject.Find("GameOverCanvas"));
