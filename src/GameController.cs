@@ -202,7 +202,7 @@ public class GameController : MonoBehaviour
                 _maxZombiesPerWave = _mzpwOldValue + _zombiesToAdd;
                 _waveNumber++;
                 Debug.Log("WAVE: " +_waveNumber);
-                ReturnWaveNumber();
+                ShowWaveNumber();
                 
             }
             
@@ -219,7 +219,7 @@ public class GameController : MonoBehaviour
         
     }
     
-    private void ReturnWaveNumber()
+    private void ShowWaveNumber()
     {
         GameObject.Find("WaveNumberText").GetComponent<Text>().text = (_waveNumber).ToString();
     }
@@ -253,7 +253,7 @@ public class GameController : MonoBehaviour
                     obj.GetComponent<SpawnerController>().ActivateSpawn();
                 }
 
-                ReturnWaveNumber();
+                ShowWaveNumber();
 
                 _changedLevel = false;
             }

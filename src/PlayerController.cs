@@ -61,7 +61,7 @@ public class PlayerController : MonoBehaviour
     void Update()
     {
         health = _health;
-        ReturnHealth();
+        ShowHealth();
 
         if (ReturnAliveState())
             {
@@ -195,7 +195,7 @@ public class PlayerController : MonoBehaviour
         return aliveState;
     }
 
-    private void ReturnHealth()
+    private void ShowHealth()
     {
         _healthText.GetComponent<Text>().text = (_health).ToString();
     }
