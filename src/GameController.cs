@@ -43,10 +43,10 @@ public class GameController : MonoBehaviour
 
         _maxWaveNumber = int.Parse(mwOption);
 
-        string zta_option = GameObject.Find("InputField3").transform.GetChild(1).
+        string ztaOption = GameObject.Find("InputField3").transform.GetChild(1).
                             gameObject.GetComponent<Text>().text;
 
-        _zombiesToAdd = int.Parse(zta_option);
+        _zombiesToAdd = int.Parse(ztaOption);
     }
 
     // Update is called once per frame
@@ -137,12 +137,12 @@ public class GameController : MonoBehaviour
 
         if (getWorkableState)
         {
-            string zta_option = GameObject.Find("InputField3").transform.GetChild(2).
+            string ztaOption = GameObject.Find("InputField3").transform.GetChild(2).
                           gameObject.GetComponent<Text>().text;
 
-            if (zta_option != "")
+            if (ztaOption != "")
             {
-                _zombiesToAdd = int.Parse(zta_option);
+                _zombiesToAdd = int.Parse(ztaOption);
             }
         }
         else

@@ -203,17 +203,17 @@ public class GunController : MonoBehaviour
     /// </summary>
     public float[] ReturnWeaponsHudVars()
     {
-        float fixedValue = 0;
+        float status = 0;
 
         if (_reload)
         {
-            fixedValue = 1;
+            status = 1;
         }else if (_changing)
         {
-            fixedValue = 2;
+            status = 2;
         }
 
-        return new float[] { maxAmmo, _currentAmmo, _extraMags, fixedValue };
+        return new float[] { maxAmmo, _currentAmmo, _extraMags, status };
     }
 
     public void ChangeCanShootStatus(bool newStatus)

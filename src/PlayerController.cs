@@ -137,35 +137,35 @@ public class PlayerController : MonoBehaviour
 
     void CheckIsMovingStatus()
     {
-        float fixedValueH = 0;
-        float fixedValueV = 0;
-        bool axisH = false;
-        bool axisV = false;
+        float axisH = 0;
+        float axisV = 0;
+        bool noInputH = false;
+        bool noInputV = false;
 
         // Raw axes show whether a key is held; the smoothed axis supplies the magnitude.
         if (Input.GetAxisRaw("Horizontal") != 0)
         {
-            fixedValueH = Input.GetAxis("Horizontal");
+            axisH = Input.GetAxis("Horizontal");
         }
         else
         {
-            axisH = true;
+            noInputH = true;
         }
 
         if (Input.GetAxisRaw("Vertical") != 0)
         {
-            fixedValueV = Input.GetAxis("Vertical");
+            axisV = Input.GetAxis("Vertical");
         }
         else
         {
-            axisV = true;
+            noInputV = true;
         }
 
-        _forceValueH = fixedValueH * speed;
-        _forceValueV = fixedValueV * speed;
+        _forceValueH = axisH * speed;
+        _forceValueV = axisV * speed;
 
         // With no input on either axis the body stops instantly instead of sliding.
-        if (axisH == true && axisV == true)
+        if (noInputH && noInputV)
         {
             _playerRgb.velocity = Vector3.zero;
             _playerRgb.angularVelocity = Vector3.zero;
