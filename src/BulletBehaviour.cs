@@ -37,7 +37,7 @@ public class BulletBehaviour : MonoBehaviour
             {
                 // Trigger colliders are passed through; any solid collider stops the bullet, and
                 // an "Enemy" also takes the damage set by SetBulletDamage.
-                if (!(other.GetComponent<Collider>().isTrigger))
+                if (!other.GetComponent<Collider>().isTrigger)
                 {
                     if (other.gameObject.CompareTag("Enemy"))
                     {

@@ -56,7 +56,7 @@ public class GameController : MonoBehaviour
 
         if (_player != null)
         {
-            if (!(_player.ReturnAliveState()))
+            if (!_player.ReturnAliveState())
             {
                 _gameOverCanvas.SetActive(true);
                 Time.timeScale = 0;
@@ -133,9 +133,7 @@ public class GameController : MonoBehaviour
             _maxWaveNumber = int.Parse(mwOption);
         }
 
-        bool getWorkableState = (GameObject.Find("InputField3")).GetComponent<InputField>().IsInteractable();
-
-        if (getWorkableState)
+        if (GameObject.Find("InputField3").GetComponent<InputField>().IsInteractable())
         {
             string ztaOption = GameObject.Find("InputField3").transform.GetChild(2).
                           gameObject.GetComponent<Text>().text;
@@ -156,12 +154,11 @@ public class GameController : MonoBehaviour
     public void ReloadThisScene()
     {
         _changedLevel = true;
-        int actualScene = SceneManager.GetActiveScene().buildIndex;
         // Restores the per-wave count saved on the first level load, because spawning counts it
         // down.
         _maxZombiesPerWave = _mzpwOldValue;
         _waveNumber = 1;
-        SceneManager.LoadScene(actualScene); 
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
 
     public void LoadNewScene(int sceneIndex)
@@ -221,7 +218,7 @@ public class GameController : MonoBehaviour
     
     private void ShowWaveNumber()
     {
-        GameObject.Find("WaveNumberText").GetComponent<Text>().text = (_waveNumber).ToString();
+        GameObject.Find("WaveNumberText").GetComponent<Text>().text = _waveNumber.ToString();
     }
 
     /// <summary>

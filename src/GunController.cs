@@ -35,8 +35,7 @@ public class GunController : MonoBehaviour
     {
         _gunTimer = this.gameObject.GetComponent<GunTimer>();
         // Child 0 of the gun is where its bullets are spawned.
-        _bulletSpawnPoint = this.gameObject.transform.GetChild(0).
-                        gameObject.transform;
+        _bulletSpawnPoint = this.gameObject.transform.GetChild(0);
 
         _currentAmmo = maxAmmo;
 

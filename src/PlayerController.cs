@@ -32,8 +32,7 @@ public class PlayerController : MonoBehaviour
 
         _healthText.GetComponent<Text>().text = _health.ToString();
 
-        GameObject cam = GameObject.FindGameObjectWithTag("MainCamera");
-        _cam = cam.GetComponent<Camera>();
+        _cam = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
         _playerRgb = this.gameObject.GetComponent<Rigidbody>();
         // A ground plane at y=0 is used to turn the mouse position into a world point for aiming.
         _groundPlane = new Plane(Vector3.up, Vector3.zero);
@@ -119,7 +118,7 @@ public class PlayerController : MonoBehaviour
                             allPlayerGuns[i].GetComponent<GunController>().ChangeCanShootStatus(false);
                             allPlayerGuns[i].GetComponent<GunController>().ChangingGuns(true);
                             allPlayerGuns[i].GetComponent<GunController>().RestartTimer();
-                            _equipedGun = allPlayerGuns[i].gameObject;
+                            _equipedGun = allPlayerGuns[i];
                             _equipedGun.GetComponent<GunController>().ChangeWeaponsHud();
                         }
                     }
@@ -197,7 +196,7 @@ public class PlayerController : MonoBehaviour
 
     private void ShowHealth()
     {
-        _healthText.GetComponent<Text>().text = (_health).ToString();
+        _healthText.GetComponent<Text>().text = _health.ToString();
     }
 
 

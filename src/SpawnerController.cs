@@ -44,6 +44,6 @@ public class SpawnerController : MonoBehaviour
 
     bool canISpawn()
     {
-        return (GameObject.Find("GameController").GetComponent<GameController>().ReturnCanSpawnState());
+        return GameObject.Find("GameController").GetComponent<GameController>().ReturnCanSpawnState();
     }
 }

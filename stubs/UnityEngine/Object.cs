@@ -74,7 +74,6 @@ public class GameObject : Object
     }
 
     public Transform transform { get; }
-    public GameObject gameObject => this;
     public bool activeSelf => _active;
     internal override bool Destroyed => _destroyed;
 
