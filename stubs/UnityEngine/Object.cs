@@ -211,7 +211,7 @@ public class Transform : Component
         {
             float yaw = (float)System.Math.Atan2(gap.x, gap.z);
             float pitch = (float)System.Math.Atan2(-gap.y, System.Math.Sqrt(gap.x * gap.x + gap.z * gap.z));
-            rotation = Quaternion.Multiply(Quaternion.Axis(new Vector3(0, 1, 0), yaw),
+            rotation = Quaternion.Multiply(Quaternion.Axis(Vector3.up, yaw),
                                            Quaternion.Axis(new Vector3(1, 0, 0), pitch));
         }
     }
